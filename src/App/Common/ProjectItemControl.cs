@@ -138,7 +138,7 @@ namespace Talraria.Common
             {
                 if (operatetype == "view")
                 {
-                    ((RadioButton)ctl_txt).Enabled = false;
+                    ((WebControl)ctl_txt).Enabled = false;
                 }
             }
         }
