@@ -139,14 +139,14 @@ namespace Talraria.Common
                 {
                     if (GlobalDbData.T_sort4_submitUnitIdName.ContainsKey(arrID[3]))
                     {
-                        strname += GlobalDbData.T_sort4_submitUnitIdName[arrID[3]];                          
+                        strname += GlobalDbData.T_sort4_submitUnitIdName[arrID[3]] + ",";                          
                     }
                 }
                 else if (arrID.Length == 2)
                 {
                     if (GlobalDbData.T_sort2_CityIdName.ContainsKey(arrID[1]))
                     {
-                        strname += GlobalDbData.T_sort2_CityIdName[arrID[1]];
+                        strname += GlobalDbData.T_sort2_CityIdName[arrID[1]] + ",";
                     }
                 }
             }
