@@ -5,6 +5,11 @@ namespace Talraria.Common
 {
     public static class GlobalDbData
     {
+        /// <summary>
+        /// 各缓存初始化时共用的锁，避免多个请求同时填充同一个字典
+        /// </summary>
+        private static readonly object initLock = new object();
+
         private static bool isInitTParameter = false;
         private static Dictionary<string, Dictionary<string, string>> t_Parameter = new Dictionary<string, Dictionary<string, string>>();
         /// <summary>
@@ -14,10 +19,13 @@ namespace Talraria.Common
         {
             get
             {
-                if (!isInitTParameter)
+                lock (initLock)
                 {
-                    InitializeTParameter();
-                    isInitTParameter = true;
+                    if (!isInitTParameter)
+                    {
+                        InitializeTParameter();
+                        isInitTParameter = true;
+                    }
                 }
                 return t_Parameter;
             }
@@ -60,10 +68,13 @@ namespace Talraria.Common
         {
             get
             {
-                if (!isInitCityIdName)
+                lock (initLock)
                 {
-                    InitializeTCityIdName();
-                    isInitCityIdName = true;
+                    if (!isInitCityIdName)
+                    {
+                        InitializeTCityIdName();
+                        isInitCityIdName = true;
+                    }
                 }
                 return t_sort2_CityIdName;
             }
@@ -94,10 +105,13 @@ namespace Talraria.Common
         {
             get 
             {
-                if (!isInitSubmitUnitIdName)
+                lock (initLock)
                 {
-                    InitializeTSubmitUnitIdName();
-                    isInitSubmitUnitIdName = true;
+                    if (!isInitSubmitUnitIdName)
+                    {
+                        InitializeTSubmitUnitIdName();
+                        isInitSubmitUnitIdName = true;
+                    }
                 }
                 return t_sort4_SubmitUnitIdName;
             }
@@ -127,10 +141,13 @@ namespace Talraria.Common
         {
             get
             {
-                if (!isInitDistrictIDHigher)
+                lock (initLock)
                 {
-                    InitializeTsort3DistrictIDHigher();
-                    isInitDistrictIDHigher = true;
+                    if (!isInitDistrictIDHigher)
+                    {
+                        InitializeTsort3DistrictIDHigher();
+                        isInitDistrictIDHigher = true;
+                    }
                 }
                 return t_sort3_DistrictIDHigher;
             }
@@ -158,10 +175,13 @@ namespace Talraria.Common
         {
             get
             {
-                if (!isInitIDHigher)
+                lock (initLock)
                 {
-                    InitializeTsort4IdHigher();
-                    isInitIDHigher = true;
+                    if (!isInitIDHigher)
+                    {
+                        InitializeTsort4IdHigher();
+                        isInitIDHigher = true;
+                    }
                 }
                 return t_sort4_IDHigher;
             }
@@ -189,11 +209,14 @@ namespace Talraria.Common
         {
             get
             {
-                if (!IsInitProjectGuidCode)
+                lock (initLock)
                 {
-                    InitializeProjectGuidCache();
-                    IsInitProjectGuidCode = true;
-                    isInitProjectGuidPcNumber = true;
+                    if (!IsInitProjectGuidCode)
+                    {
+                        InitializeProjectGuidCache();
+                        IsInitProjectGuidCode = true;
+                        isInitProjectGuidPcNumber = true;
+                    }
                 }
                 return t_project_GuidCode;
             }
@@ -206,11 +229,14 @@ namespace Talraria.Common
         {
             get
             {
-                if (!isInitProjectGuidPcNumber)
+                lock (initLock)
                 {
-                    InitializeProjectGuidCache();
-                    IsInitProjectGuidCode = true;
-                    isInitProjectGuidPcNumber = true;
+                    if (!isInitProjectGuidPcNumber)
+                    {
+                        InitializeProjectGuidCache();
+                        IsInitProjectGuidCode = true;
+                        isInitProjectGuidPcNumber = true;
+                    }
                 }
                 return t_project_GuidPcNumber;
             }
