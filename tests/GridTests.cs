@@ -64,6 +64,18 @@ namespace Talraria.Common.Tests
         }
 
         [Fact]
+        public void ProjectGridKeepsAComboBoxValueThatHasNoName()
+        {
+            DataManage.ExcuteNoQuerySql("insert into T_Batch values (5, 'C2025-1', '2025-05-01 09:00:00', '', 'u-blank', 2025)", ConnType.AccDatabase);
+            DataManage.ExcuteNoQuerySql("insert into t_project values (4, 5, '0001', 'g-4', '', '', 'Delta', '', '新建', '', '', '')", ConnType.AccDatabase);
+            GridView grid = new GridView();
+
+            ListProjectControl.intiProjectGrid(grid, "u-blank", "");
+
+            Assert.Equal(new[] { "Delta", "&nbsp;" }, Rows(grid)[0].Split('|').Take(2));
+        }
+
+        [Fact]
         public void ProjectGridSortsOnlyByItsColumnsAndByAscOrDesc()
         {
             GridView grid = new GridView();
@@ -72,7 +84,7 @@ namespace Talraria.Common.Tests
             ListProjectControl.intiProjectGrid(grid, UserId, "");
             Assert.Equal(new[] { "Beta", "Alpha" }, Rows(grid).Select(r => r.Split('|')[0]));
 
-            // 不是列表列或方向不是 ASC/DESC 时忽略（否则 SQL 出错，DataManage 弹出 MessageBox，测试因超时失败）
+            // 不是列表列或方向不是 ASC/DESC 时忽略（否则 SQL 出错，DataManage 抛出异常）
             grid.Attributes["SortExpression"] = "remark";
             grid.Attributes["SortDirection"] = "ASC";
             ListProjectControl.intiProjectGrid(grid, UserId, "");

@@ -61,7 +61,8 @@ namespace Talraria.Common
                 {
                     foreach (DataRow drItem in dtitem.Rows)
                     {
-                        drItem[fieldName] = GlobalDbData.T_Parameter[fieldName][drItem[fieldName].ToString()];
+                        if (GlobalDbData.T_Parameter.ContainsKey(fieldName) && GlobalDbData.T_Parameter[fieldName].ContainsKey(drItem[fieldName].ToString()))
+                            drItem[fieldName] = GlobalDbData.T_Parameter[fieldName][drItem[fieldName].ToString()];
                     }
                 }
                 else if (Ctltype == "text_Select")
