@@ -23,6 +23,14 @@ namespace Talraria.Common.Tests
         }
 
         [Fact]
+        public void PlaceNameOfAnUnknownIdIsEmpty()
+        {
+            Assert.Equal("", CNodeKey.getPlaceNameByKey("0-77"));
+            Assert.Equal("", CNodeKey.getPlaceNameByKey("1-9999"));
+            Assert.Equal("", CNodeKey.getPlaceNameByKey("999999"));
+        }
+
+        [Fact]
         public void UserUnitIsProvincialWhenItReports()
         {
             Assert.True(CUser.getuserPorC("u-province"));

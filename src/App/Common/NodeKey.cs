@@ -21,7 +21,7 @@ namespace Talraria.Common
                 {
                     //省级
                     var o = DataManage.ExcuteScalarSql("SELECT T_Province.ProvinceName FROM T_Province WHERE (((T_Province.ProvinceID)=" + ToSqlNumber(arrkeys[1]) + "))", ConnType.PAccDatabase);
-                    pname = o.ToString();
+                    pname = Convert.ToString(o);
                 }
 
                 if (arrkeys[0] == "1")
@@ -29,7 +29,7 @@ namespace Talraria.Common
                     //市级
                     var o1 = DataManage.ExcuteScalarSql("SELECT [T_Province].[ProvinceName] & '-' & [T_City].[CityName] FROM T_City INNER JOIN T_Province ON T_City.ProvinceID = T_Province.ProvinceID WHERE (((T_City.CityID)=" + ToSqlNumber(arrkeys[1]) + "))", ConnType.PAccDatabase);
 
-                    pname = o1.ToString();
+                    pname = Convert.ToString(o1);
                 }
             }
             else
@@ -37,7 +37,7 @@ namespace Talraria.Common
                 //县区
                 var o1 = DataManage.ExcuteScalarSql("SELECT T_Province.ProvinceName&'-' & T_City.CityName &'-'&T_District.DistrictName FROM T_District INNER JOIN (T_City INNER JOIN T_Province ON T_City.ProvinceID = T_Province.ProvinceID) ON T_District.CityID = T_City.CityID WHERE (((T_District.DistrictID)=" + ToSqlNumber(key) + "))", ConnType.PAccDatabase);
 
-                pname = o1.ToString();
+                pname = Convert.ToString(o1);
             }
             if (pname.IndexOf("-") > 0)
             {
