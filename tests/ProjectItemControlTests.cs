@@ -91,6 +91,20 @@ namespace Talraria.Common.Tests
         }
 
         [Fact]
+        public void SetCtlValuesSkipsADropDownThatThePageLacks()
+        {
+            Page page = FormPage();
+            page.Controls.Remove(page.FindControl("comboBox_Is_Finish"));
+            page.Controls.Remove(page.FindControl("textBox_Is_Finish"));
+
+            ProjectItemControl.SetCtlValues(page, "1");
+            Assert.Equal("Alpha", Find<TextBox>(page, "textBox_Project_Name").Text);
+
+            ProjectItemControl.SetCtlValues(page, "2");
+            Assert.Equal("Beta", Find<TextBox>(page, "textBox_Project_Name").Text);
+        }
+
+        [Fact]
         public void SetCtlValuesShowsAnImportedProjectsDropDownValueInItsTextBox()
         {
             Page page = FormPage();

@@ -210,17 +210,23 @@ namespace Talraria.Common
                 {
                     ((DropDownList)ctl_Combobox).SelectedValue = getFieldValues(dtpro, fname);
                 }
-                if (((DropDownList)ctl_Combobox).SelectedValue == null)
+                if (ctl_Combobox != null && ((DropDownList)ctl_Combobox).SelectedValue == null)
                 {
                     ((DropDownList)ctl_Combobox).Text = getFieldValues(dtpro, fname);
                 }
             }
             else
             {
-              ctl_Combobox.Visible = false;
+                if (ctl_Combobox != null)
+                {
+                    ctl_Combobox.Visible = false;
+                }
                 ctl_Combobox=page.FindControl("textBox_"+fname);
-                ((TextBox)ctl_Combobox).Text = getFieldValues(dtpro, fname);
-                ((TextBox)ctl_Combobox).Enabled = false;
+                if (ctl_Combobox != null)
+                {
+                    ((TextBox)ctl_Combobox).Text = getFieldValues(dtpro, fname);
+                    ((TextBox)ctl_Combobox).Enabled = false;
+                }
             }
         }
 
