@@ -25,6 +25,14 @@ namespace Talraria.Common.Tests
         }
 
         [Fact]
+        public void SqlErrorOutsideADesktopIsThrownWithItsMessage()
+        {
+            Exception error = Assert.Throws<Exception>(() => DataManage.GetTablesql("select * from no_such_table", ConnType.AccDatabase));
+
+            Assert.Contains("no_such_table", error.Message);
+        }
+
+        [Fact]
         public void TransactionCommitsAllStatements()
         {
             DataManage.ExecuteSqlTran(new ArrayList { "insert into t_user values ('tx-1', '2-1')", "insert into t_user values ('tx-2', '2-2')" }, ConnType.AccDatabase);

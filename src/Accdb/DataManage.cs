@@ -239,6 +239,11 @@ namespace Talraria.Common
         {
             try
             {
+                //非交互进程（如 Web 服务）不能弹出对话框，抛出原错误
+                if (!System.Windows.Forms.SystemInformation.UserInteractive)
+                {
+                    throw new Exception(err);
+                }
                 System.Windows.Forms.MessageBox.Show(err);
             }
             catch
