@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 
 namespace Talraria.Common
 {
-    /*CustomFunction1 Start Here*/
     public static class CUser
     {
         /// <summary>
@@ -198,8 +197,6 @@ namespace Talraria.Common
             return strHigherKey;
         }
     }
-    /*CustomFunction1 End Here*/
-    /*WindowsTreeControl.cs Strat Here*/
     public static class WindowsTreeControl
     {
         public static void intiTreeView(System.Windows.Forms.TreeView tree_view, System.Windows.Forms.TreeNode snode, string user_id, string unitid)
@@ -257,5 +254,4 @@ namespace Talraria.Common
             }
         }
     }
-    /*WindowsTreeControl.cs  End Here*/
 }

@@ -4,7 +4,6 @@ using System.Data;
 
 namespace Talraria.Common
 {
-    /*BaseProjecManage02 Start Here*/
     public class ListProjectControl
     {
         /// <summary>
@@ -111,5 +110,4 @@ namespace Talraria.Common
         }
        
     }
-    /*BaseProjecManage02 End Here*/
 }
