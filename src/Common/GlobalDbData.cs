@@ -202,7 +202,7 @@ namespace Talraria.Common
             }
         }
 
-        private static bool IsInitProjectGuidCode = false;
+        private static bool isInitProjectGuidCode = false;
         private static Dictionary<string, string> t_project_GuidCode = new Dictionary<string, string>();
 
         public static Dictionary<string, string> T_project_GuidCode
@@ -211,10 +211,10 @@ namespace Talraria.Common
             {
                 lock (initLock)
                 {
-                    if (!IsInitProjectGuidCode)
+                    if (!isInitProjectGuidCode)
                     {
                         InitializeProjectGuidCache();
-                        IsInitProjectGuidCode = true;
+                        isInitProjectGuidCode = true;
                         isInitProjectGuidPcNumber = true;
                     }
                 }
@@ -234,7 +234,7 @@ namespace Talraria.Common
                     if (!isInitProjectGuidPcNumber)
                     {
                         InitializeProjectGuidCache();
-                        IsInitProjectGuidCode = true;
+                        isInitProjectGuidCode = true;
                         isInitProjectGuidPcNumber = true;
                     }
                 }

@@ -68,15 +68,15 @@ namespace Talraria.Common
                 {
                     foreach (DataRow drItem in dtitem.Rows)
                     {
-                        string strKey = "";
+                        string strName = "";
                         switch (fieldName)
                         {                      
                             case "Fill_Unit":
-                                strKey = Talraria.Common.CUser.getunitname(drItem[fieldName].ToString().Replace("\'\'", "\'").ToString());
+                                strName = Talraria.Common.CUser.getunitname(drItem[fieldName].ToString().Replace("\'\'", "\'").ToString());
                                 break;                        
                             case "Place":
                                 if (drItem[fieldName].ToString().Length > 0)
-                                    strKey = Talraria.Common.CNodeKey.getPlaceNameByKey(drItem[fieldName].ToString().Replace("\'\'", "\'"));                           
+                                    strName = Talraria.Common.CNodeKey.getPlaceNameByKey(drItem[fieldName].ToString().Replace("\'\'", "\'"));                           
                                 break;
                             case "Project_Sort":
                                 string strSortKey = drItem[fieldName].ToString();
@@ -92,8 +92,8 @@ namespace Talraria.Common
                                     foreach (string key in arrKeys)
                                     {
                                         if (project_sort_dict.ContainsKey(key))
-                                            strKey += project_sort_dict[key] + "/";
-                                        else strKey += key + "/";
+                                            strName += project_sort_dict[key] + "/";
+                                        else strName += key + "/";
                                     }
                                 }                              
                               
@@ -102,7 +102,7 @@ namespace Talraria.Common
                             default:
                                 break;
                         }
-                        drItem[fieldName] = strKey;
+                        drItem[fieldName] = strName;
                     }
                 }
                

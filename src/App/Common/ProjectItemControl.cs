@@ -84,16 +84,16 @@ namespace Talraria.Common
 
         private static void InitTextSelect(Page page, string ctltype, string fname, string operatetype,string fvisible)
         {
-            Control ctl_txt = page.FindControl("button_" + fname);
+            Control ctl_Button = page.FindControl("button_" + fname);
 
-            if (ctl_txt != null)
+            if (ctl_Button != null)
             {
                 if (fvisible == "0")
-                    ctl_txt.Visible = false;
+                    ctl_Button.Visible = false;
 
                 if (operatetype == "view")
                 {
-                    ((Button)ctl_txt).Enabled = false;
+                    ((Button)ctl_Button).Enabled = false;
                 }
                 Control ctl_Textname = page.FindControl("textBox_" + fname);
                 if (ctl_Textname != null)
@@ -110,35 +110,35 @@ namespace Talraria.Common
 
         private static void InitComboBox(Page page, string ctltype, string fname, string operatetype, string fvisible)
         {
-            Control ctl_txt = page.FindControl(ctltype + "_" + fname);
-            if (ctl_txt != null)
+            Control ctl_Combobox = page.FindControl(ctltype + "_" + fname);
+            if (ctl_Combobox != null)
             {
                 DataTable dt = getParameterbySortNo(fname);
                 DataRow row = dt.NewRow();
                 row["name"] = "";
                 row["note"] = "";
                 dt.Rows.InsertAt(row, 0);
-                ((DropDownList)ctl_txt).DataSource = dt;
-                ((DropDownList)ctl_txt).DataTextField = "name";
-                ((DropDownList)ctl_txt).DataValueField = "note";
-                ((DropDownList)ctl_txt).DataBind();
+                ((DropDownList)ctl_Combobox).DataSource = dt;
+                ((DropDownList)ctl_Combobox).DataTextField = "name";
+                ((DropDownList)ctl_Combobox).DataValueField = "note";
+                ((DropDownList)ctl_Combobox).DataBind();
 
                 if (fvisible == "0")
-                    ctl_txt.Visible = false;
+                    ctl_Combobox.Visible = false;
 
                 if (operatetype == "view")
-                    ((DropDownList)ctl_txt).Enabled = false;
+                    ((DropDownList)ctl_Combobox).Enabled = false;
             }
         }
 
         private static void InitRadioButton(Page page, string ctltype, string fname, string operatetype)
         {
-            Control ctl_txt = page.FindControl(ctltype + "_" + fname);
-            if (ctl_txt != null)
+            Control ctl_Panel = page.FindControl(ctltype + "_" + fname);
+            if (ctl_Panel != null)
             {
                 if (operatetype == "view")
                 {
-                    ((WebControl)ctl_txt).Enabled = false;
+                    ((WebControl)ctl_Panel).Enabled = false;
                 }
             }
         }
@@ -186,16 +186,16 @@ namespace Talraria.Common
         {
             for (int i = 0; i < 10; i++)
             {
-                Control ctl_Combobox = page.FindControl("radioButton_" + fname + "_" + i.ToString());
-                if (ctl_Combobox != null)
+                Control ctl_RadioButton = page.FindControl("radioButton_" + fname + "_" + i.ToString());
+                if (ctl_RadioButton != null)
                 {
-                    if (((RadioButton)ctl_Combobox).Text == getFieldValues(dtpro, fname))
+                    if (((RadioButton)ctl_RadioButton).Text == getFieldValues(dtpro, fname))
                     {
-                        ((RadioButton)ctl_Combobox).Checked = true;
+                        ((RadioButton)ctl_RadioButton).Checked = true;
                     }
                     else
                     {
-                        ((RadioButton)ctl_Combobox).Checked = false;
+                        ((RadioButton)ctl_RadioButton).Checked = false;
                     }
                 }
             }
