@@ -237,19 +237,12 @@ namespace Talraria.Common
         }
         public static void ShowException(string err)
         {
-            try
+            //非交互进程（如 Web 服务）不能弹出对话框，抛出原错误
+            if (!System.Windows.Forms.SystemInformation.UserInteractive)
             {
-                //非交互进程（如 Web 服务）不能弹出对话框，抛出原错误
-                if (!System.Windows.Forms.SystemInformation.UserInteractive)
-                {
-                    throw new Exception(err);
-                }
-                System.Windows.Forms.MessageBox.Show(err);
+                throw new Exception(err);
             }
-            catch
-            {
-                throw;
-            }
+            System.Windows.Forms.MessageBox.Show(err);
         }
     }
 }

@@ -9,7 +9,6 @@ namespace Talraria.Common
         public static void intiTreeView(TreeView tree_view, TreeNode snode, string user_id)
         {
             tree_view.Nodes[0].ChildNodes.Clear();
-            TreeNode t1 = tree_view.Nodes[0];
             string strSql2 = "select * from T_Batch where user_id=? order by Found_Time desc";
             DataTable dt = DataManage.GetTablesql(strSql2, ConnType.AccDatabase, user_id);
             Dictionary<string, TreeNode> map_node = new Dictionary<string, TreeNode>();

@@ -53,8 +53,6 @@ namespace Talraria.Common
             for (int i = 0; i < dtField.Rows.Count; i++)
             {
                 string fieldName = dtField.Rows[i]["fname"].ToString();
-                string chinfield = dtField.Rows[i]["ftitle"].ToString();
-                string width = dtField.Rows[i]["col_width"].ToString();
                 string Ctltype = dtField.Rows[i]["CtlType"].ToString();
                 if (Ctltype == "comboBox")
                 {
@@ -72,11 +70,11 @@ namespace Talraria.Common
                         switch (fieldName)
                         {                      
                             case "Fill_Unit":
-                                strName = Talraria.Common.CUser.getunitname(drItem[fieldName].ToString().Replace("\'\'", "\'").ToString());
+                                strName = CUser.getunitname(drItem[fieldName].ToString().Replace("''", "'"));
                                 break;                        
                             case "Place":
                                 if (drItem[fieldName].ToString().Length > 0)
-                                    strName = Talraria.Common.CNodeKey.getPlaceNameByKey(drItem[fieldName].ToString().Replace("\'\'", "\'"));                           
+                                    strName = CNodeKey.getPlaceNameByKey(drItem[fieldName].ToString().Replace("''", "'"));                           
                                 break;
                             case "Project_Sort":
                                 string strSortKey = drItem[fieldName].ToString();

@@ -25,7 +25,6 @@ namespace Talraria.Common
                 DataRow row = dtCtlName.Rows[i];
                 string ctltype = row["CtlType"].ToString();
                 string fname = row["FName"].ToString();
-                string fexplain = row["fexplain"].ToString();
                 string fvisible = row["visible"].ToString();
                 string ftype = row["FType"].ToString();
                 string L_Max = row["L_Max"].ToString();
@@ -160,8 +159,6 @@ namespace Talraria.Common
                 DataRow row = dtfield.Rows[i];
                 string ctltype = row["CtlType"].ToString();
                 string fname = row["FName"].ToString();
-                string fexplain = row["fexplain"].ToString();
-                string fvisible = row["visible"].ToString();
                 switch (ctltype)
                 {
                     case "textBox":
@@ -242,11 +239,10 @@ namespace Talraria.Common
 
         private static void SetTextSelectValue(Page page, string ctltype, string fname, DataTable dtpro)
         {
-            Control ctl_txt = page.FindControl(ctltype + "_" + fname);
             if (fname == "Fill_Unit")
             {
 
-                var key = (TextBox)page.FindControl("textBox_" + fname + "_"+"Key");
+                var key = (TextBox)page.FindControl("textBox_" + fname + "_Key");
                 var name = (TextBox)page.FindControl("textBox_" + fname);
                 key.Text = getFieldValues(dtpro, fname);
                 if (key.Text.Trim() != "")
@@ -261,7 +257,7 @@ namespace Talraria.Common
             //项目来源地区
             if (fname == "Place")
             {
-                var key = (TextBox)page.FindControl("textBox_" + fname + "_" + "Key");
+                var key = (TextBox)page.FindControl("textBox_" + fname + "_Key");
                 var name = (TextBox)page.FindControl("textBox_" + fname);
                 key.Text = getFieldValues(dtpro, fname);
                 if (key.Text.Trim() != "")
@@ -276,7 +272,7 @@ namespace Talraria.Common
             //项目类别
             if (fname == "Project_Sort")
             {
-                var key = (TextBox)page.FindControl("textBox_" + fname + "_" + "key");
+                var key = (TextBox)page.FindControl("textBox_" + fname + "_key");
                 var name = (TextBox)page.FindControl("textBox_" + fname);
 
                 key.Text = getFieldValues(dtpro, fname);
