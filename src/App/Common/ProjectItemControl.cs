@@ -218,11 +218,11 @@ namespace Talraria.Common
                 {
                     ctl_Combobox.Visible = false;
                 }
-                ctl_Combobox=page.FindControl("textBox_"+fname);
-                if (ctl_Combobox != null)
+                Control ctl_txt = page.FindControl("textBox_"+fname);
+                if (ctl_txt != null)
                 {
-                    ((TextBox)ctl_Combobox).Text = getFieldValues(dtpro, fname);
-                    ((TextBox)ctl_Combobox).Enabled = false;
+                    ((TextBox)ctl_txt).Text = getFieldValues(dtpro, fname);
+                    ((TextBox)ctl_txt).Enabled = false;
                 }
             }
         }
